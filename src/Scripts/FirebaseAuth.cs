@@ -12,8 +12,12 @@ public class FirebaseAuth : MonoBehaviour
     private const string BASE_URL =
         "https://firestore.googleapis.com/v1/projects/";
 
+    [SerializeField]
+    private string _baseUrl = BASE_URL;
+
     private void Start()
     {
+        AddDocument();
     }
 
     private void AddDocument()
@@ -24,7 +28,7 @@ public class FirebaseAuth : MonoBehaviour
     System.Collections.IEnumerator SendToFirestore(string username)
     {
         string url =
-            $"https://firestore.googleapis.com/v1/projects/{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{username}";
+            $"{_baseUrl}{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{username}";
 
         string json = @"
         {
@@ -69,7 +73,7 @@ public class FirebaseAuth : MonoBehaviour
     System.Collections.IEnumerator GetDocument(string documentId)
     {
         string url =
-            $"https://firestore.googleapis.com/v1/projects/{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{documentId}";
+            $"{_baseUrl}{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{documentId}";
 
         UnityWebRequest request =
             UnityWebRequest.Get(url);
