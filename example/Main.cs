@@ -23,7 +23,7 @@ public static class Example
         while ((line = Console.ReadLine()) != null)
         {
             string[] parts = line.Split(' ', 2);
-            SendMessage(scripts, parts[0], parts[1]);
+            SendMessage(scripts, parts[0], parts[1..]);
         }
     }
 
@@ -43,7 +43,7 @@ public static class Example
     {
         foreach (var script in scripts)
         {
-            script.GetType().GetMethod(method, Members)?.Invoke(script, args);
+            script.GetType().GetMethod(method, Members, Array.ConvertAll(args, arg => arg.GetType()))?.Invoke(script, args);
         }
     }
 }

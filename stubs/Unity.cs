@@ -30,7 +30,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        private static readonly JsonSerializerOptions _options = new() { IncludeFields = true, PropertyNameCaseInsensitive = true };
+        private static readonly JsonSerializerOptions _options = new() { IncludeFields = true };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, _options);
     }

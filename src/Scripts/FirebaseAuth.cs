@@ -28,7 +28,8 @@ public class FirebaseAuth : MonoBehaviour
     System.Collections.IEnumerator SendToFirestore(string username)
     {
         string url =
-            $"{_baseUrl}{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{username}";
+            $"https://firestore.googleapis.com/v1/projects/{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{username}";
+        url = url.Replace(BASE_URL, _baseUrl);
 
         string json = @"
         {
@@ -73,7 +74,8 @@ public class FirebaseAuth : MonoBehaviour
     System.Collections.IEnumerator GetDocument(string documentId)
     {
         string url =
-            $"{_baseUrl}{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{documentId}";
+            $"https://firestore.googleapis.com/v1/projects/{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{documentId}";
+        url = url.Replace(BASE_URL, _baseUrl);
 
         UnityWebRequest request =
             UnityWebRequest.Get(url);

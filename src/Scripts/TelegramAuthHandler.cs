@@ -15,8 +15,8 @@ public class TelegramAuthHandler : MonoBehaviour
         TelegramUser user = JsonUtility.FromJson<TelegramUser>(jsonData);
         if (VerifyTelegramAuth(user, _telegramBotToken))
         {
-            Debug.Log($"Auth success: {user.Username}");
-            _debugText.text = $"Auth success: {user.Username}";
+            Debug.Log($"Auth success: {user.username}");
+            _debugText.text = $"Auth success: {user.username}";
         }
         else
         {
@@ -28,12 +28,12 @@ public class TelegramAuthHandler : MonoBehaviour
     private bool VerifyTelegramAuth(TelegramUser user, string token)
     {
         string[] fields =  {
-            $"auth_date={user.Auth_date}",
-            $"first_name={user.First_name}",
-            $"id={user.Id}",
-            $"last_name={user.Last_name}",
-            $"photo_url={user.Photo_url}",
-            $"username={user.Username}"
+            $"auth_date={user.auth_date}",
+            $"first_name={user.first_name}",
+            $"id={user.id}",
+            $"last_name={user.last_name}",
+            $"photo_url={user.photo_url}",
+            $"username={user.username}"
         };
         
         var filtered = fields.Where(s => !string.IsNullOrEmpty(s.Split('=')[1])).OrderBy(s => s.Split('=')[0]).ToArray();
@@ -45,18 +45,18 @@ public class TelegramAuthHandler : MonoBehaviour
             hmac.ComputeHash(Encoding.UTF8.GetBytes(dataCheckString))
         ).Replace("-", "").ToLower();
 
-        return hash == user.Hash.ToLower();
+        return hash == user.hash.ToLower();
     }
 }
 
 [System.Serializable]
 public class TelegramUser
 {
-    public long Id;
-    public string First_name;
-    public string Last_name;
-    public string Username;
-    public string Photo_url;
-    public long Auth_date;
-    public string Hash;
+    public long id;
+    public string first_name;
+    public string last_name;
+    public string username;
+    public string photo_url;
+    public long auth_date;
+    public string hash;
 }
