@@ -28,8 +28,7 @@ public class FirebaseAuth : MonoBehaviour
     System.Collections.IEnumerator SendToFirestore(string username)
     {
         string url =
-            $"https://firestore.googleapis.com/v1/projects/{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{username}";
-        url = url.Replace(BASE_URL, _baseUrl);
+            $"{_baseUrl}{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{username}";
 
         string json = @"
         {
@@ -74,8 +73,7 @@ public class FirebaseAuth : MonoBehaviour
     System.Collections.IEnumerator GetDocument(string documentId)
     {
         string url =
-            $"https://firestore.googleapis.com/v1/projects/{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{documentId}";
-        url = url.Replace(BASE_URL, _baseUrl);
+            $"{_baseUrl}{PROJECT_ID}/databases/(default)/documents/{COLLECTION}/{documentId}";
 
         UnityWebRequest request =
             UnityWebRequest.Get(url);
